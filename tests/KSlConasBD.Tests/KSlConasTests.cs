@@ -1,6 +1,7 @@
 namespace KSlConasBD.Tests
 {
     using System;
+    using System.Diagnostics;
     using System.Runtime.InteropServices;
     using KSlConasBD;
     using Xunit;
@@ -18,6 +19,17 @@ namespace KSlConasBD.Tests
         private static object[] Fila(params object[] pValores)
         {
             return pValores;
+        }
+
+        // A table whose every insert keeps the server busy some 80 seconds, past the client's one-minute timeout.
+        private static void CrearTablaLenta(KSlConas pConexion)
+        {
+            string lStConteo = "WITH RECURSIVE c(x) AS (SELECT 1 UNION ALL SELECT x + 1 FROM c WHERE x < {0}) SELECT count(*) FROM c";
+            Stopwatch lReloj = Stopwatch.StartNew();
+            pConexion.EjecutarSQL(Fila(string.Format(lStConteo, 4000000)), out object lDatos, out string lStError);
+            pConexion.EjecutarSQL(Fila("CREATE VIEW lenta AS " + string.Format(lStConteo, 4000000 * 80000L / lReloj.ElapsedMilliseconds)), out lDatos, out lStError);
+            pConexion.EjecutarSQL(Fila("CREATE TABLE lentas (n INTEGER)"), out lDatos, out lStError);
+            pConexion.EjecutarSQL(Fila("CREATE TRIGGER lentas_lenta BEFORE INSERT ON lentas BEGIN SELECT * FROM lenta; END"), out lDatos, out lStError);
         }
 
         [Fact]
@@ -121,6 +133,19 @@ namespace KSlConasBD.Tests
                 object lDelta = new object[] { Fila("CONTAB", "C:\\Kactus\\Contab.exe") };
                 Assert.Equal(DBNull.Value, lConexion.AS_ApplyUpdates("programas", lDelta, 0, out int lErrorCount, ref g_ownerData));
                 Assert.Equal(0, lErrorCount);
+            }
+        }
+
+        [Fact]
+        public void AS_ApplyUpdates_que_vence_el_tiempo_no_se_envia_de_nuevo()
+        {
+            using (Servidor lServidor = new Servidor())
+            using (KSlConas lConexion = lServidor.Conectar())
+            {
+                CrearTablaLenta(lConexion);
+                Assert.Throws<COMException>(() => lConexion.AS_ApplyUpdates("lentas", new object[] { Fila(1) }, -1, out int lErrorCount, ref g_ownerData));
+                lConexion.EjecutarSQL(Fila("SELECT count(*) FROM lentas"), out object lDatos, out string lStError);
+                Assert.Equal(new object[] { Fila(1L) }, lDatos);
             }
         }
 
@@ -240,6 +265,19 @@ namespace KSlConasBD.Tests
             {
                 Assert.Equal(0, lConexion.EjecutarSQL(Fila("SELECT nom_empr FROM empresas WHERE cod_empr = ?", 1), out object lDatos, out string lStError));
                 Assert.Equal(new object[] { Fila("Digital Ware") }, lDatos);
+            }
+        }
+
+        [Fact]
+        public void EjecutarSQL_que_vence_el_tiempo_no_se_ejecuta_de_nuevo()
+        {
+            using (Servidor lServidor = new Servidor())
+            using (KSlConas lConexion = lServidor.Conectar())
+            {
+                CrearTablaLenta(lConexion);
+                Assert.Throws<COMException>(() => lConexion.EjecutarSQL(Fila("INSERT INTO lentas VALUES (1)"), out object lDatos, out string lStError));
+                lConexion.EjecutarSQL(Fila("SELECT count(*) FROM lentas"), out object lFilas, out string lStErrorConteo);
+                Assert.Equal(new object[] { Fila(1L) }, lFilas);
             }
         }
 

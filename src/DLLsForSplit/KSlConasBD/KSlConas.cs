@@ -139,15 +139,10 @@ namespace KSlConasBD
                 }
                 return res;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res == null)
-                {
-                    return DBNull.Value;
-                }
-                return res;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -553,14 +548,10 @@ namespace KSlConasBD
                 pDataOUT = lDataOut;
                 return res;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object[] lData = (object[])pDataIN;
-                object[] lDataOut;
-                int res = com.EjecutarSQL(lData, out lDataOut, out pStError);
-                pDataOUT = lDataOut;
-                return res;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {
