@@ -85,7 +85,7 @@ namespace KSlConasBD
     [Guid("0CD2FD2C-847B-4A27-937E-7B5776077F95")]
     public interface IKSlConas
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
         int Generic(object pDataIN, out object pDataOUT);
@@ -109,8 +109,8 @@ namespace KSlConasBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_StServidor;
+        private string g_StServicio;
 
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -617,18 +617,18 @@ namespace KSlConasBD
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_StServidor, this.g_StServicio);
             if (ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(this.g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            this.com = new ServiceWrapper<IKSlConasWCF>(valueA, valueB).Channel;
+            g_StServidor = pStServidor;
+            g_StServicio = pStServicio;
+            this.com = new ServiceWrapper<IKSlConasWCF>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
