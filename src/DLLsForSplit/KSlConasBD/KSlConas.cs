@@ -155,7 +155,7 @@ namespace KSlConasBD
             if (CommandText == null) { CommandText = ""; }
             if (Params is DBNull) { Params = ""; }
             object[] lParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 lParams = (object[])Params;
             }
@@ -480,8 +480,7 @@ namespace KSlConasBD
             try
             {
                 object[] lData = (object[])pDataIN;
-                int res = com.GenerarRMT(lData);
-                return res;
+                return com.GenerarRMT(lData);
             }
             catch (System.ServiceModel.FaultException e)
             {
